@@ -77,6 +77,8 @@ namespace FireFormPDF
                 foreach (var filled in filledCopies)
                 {
                     var reader = new PdfReader(filled);
+                    // The copy is flattened: left in, its empty form would become a dangling reference.
+                    reader.Catalog.Remove(PdfName.Acroform);
                     for (int page = 1; page <= reader.NumberOfPages; page++)
                     {
                         copy.AddPage(copy.GetImportedPage(reader, page));
