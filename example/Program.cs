@@ -25,7 +25,7 @@ namespace Example
             bool print = args.Length > 1 && args[1] == "--print";
             Directory.CreateDirectory(args[0]);
 
-            var printers = typeof(PrintParameters).Assembly.GetTypes()
+            var printers = typeof(FireFormPDF.Generate).Assembly.GetTypes()
                 .Where(type => typeof(IPrint).IsAssignableFrom(type) && type.IsClass
                     && type.GetCustomAttribute<FormTypeAttribute>()?.FormType == "1099-INT"
                     && type.GetCustomAttribute<FormYearAttribute>()?.Year == 2023);

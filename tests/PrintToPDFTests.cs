@@ -45,10 +45,12 @@ namespace FireFormPDF.Tests
             Assert.All(pages, page => Assert.Contains("1099INT-COPY1-FrVwing-2023", page));
             Assert.Contains("Alice Jones", pages[0]);
             Assert.Contains("1,234.56", pages[0]);
+            Assert.Contains("X", pages[0]);
             Assert.DoesNotContain("Bob Smith", pages[0]);
             Assert.Contains("Bob Smith", pages[1]);
             Assert.Contains("78.90", pages[1]);
             Assert.Contains("NY", pages[1]);
+            Assert.DoesNotContain("X", pages[1]);
         }
 
         [Theory]
