@@ -3,8 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Docnet.Core;
-using Docnet.Core.Models;
 using FireFormInterfaces;
 using FireFormPDF.Forms2023;
 using Xunit;
@@ -34,10 +32,7 @@ namespace FireFormPDF.Tests
                 var job = Directory.GetFiles(output).Except(before).SingleOrDefault();
                 try
                 {
-                    using (var document = DocLib.Instance.GetDocReader(File.ReadAllBytes(job), new PageDimensions(1)))
-                    {
-                        pageCount = document.GetPageCount();
-                    }
+                    pageCount = PrintToPDFTests.PageTexts(new MemoryStream(File.ReadAllBytes(job))).Count;
                 }
                 catch (Exception)
                 {
